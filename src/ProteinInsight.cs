@@ -395,8 +395,7 @@ partial class CDotNetProteinInsight : IProteinInsight, IDisposable
     }
     public virtual unsafe bool SaveWorkspace(string filename)         //ワークスペースを保存、ワークスペースの情報には（PDBlst格納位置、ビュー情報、確本情報、測定（範囲の保持）情報、スキャン(編集)情報などがある)。
     {
-        // The filename argument is not passed on; the app saves through its own workspace logic.
-        Module1.SaveWorkspace(Module1.AfxGetModuleState()->m_pCurrentWinApp);
+        Module1.SaveWorkspace(Module1.AfxGetModuleState()->m_pCurrentWinApp, filename);
         return true;
     }
 
