@@ -63,10 +63,12 @@ class CDotNetPropertyScene : IPropertyScene
         {
             CProteinVistaRenderer* pProteinVistaRenderer = Module1.GetProteinVistaRenderer();
             if (pProteinVistaRenderer != null)
+            {
+                pProteinVistaRenderer->m_fNear = (float)value;
                 Module1.InvalidateRender(pProteinVistaRenderer);
+            }
             // Messages are pumped even when no renderer exists, so plug-ins calling this setter
-            // always give the UI a chance to run. The assigned value is not written anywhere here;
-            // only a redraw is requested.
+            // always give the UI a chance to run.
             Module1.PumpMessage();
             
         }
@@ -89,7 +91,10 @@ class CDotNetPropertyScene : IPropertyScene
         {
             CProteinVistaRenderer* pProteinVistaRenderer = Module1.GetProteinVistaRenderer();
             if (pProteinVistaRenderer != null)
+            {
+                pProteinVistaRenderer->m_fFar = (float)value;
                 Module1.InvalidateRender(pProteinVistaRenderer);
+            }
             Module1.PumpMessage();
 
         }
@@ -280,6 +285,7 @@ partial class CDotNetProteinInsight : IProteinInsight, IDisposable
             m_pUtilty = new CDotNetUtility(); //DirectXの情報を管理するクラス
             m_pUtilty.Init();
         }
+        m_directory = new CDotNetDirectory(); //各種ディレクトリを返すクラス
         return;
     }
     //ワークスペース、ムービー、ユーティリティの解放(Dispose時)
@@ -572,6 +578,7 @@ partial class CDotNetProteinInsight : IProteinInsight, IDisposable
 
 
     //Disposeパターン実装
+    ~CDotNetProteinInsight() { Dispose(false); }
     protected virtual void Dispose(bool disposing) {
         // Both paths release the same references. During finalisation, forcing collections and
         // touching fields is done from the finaliser thread.
