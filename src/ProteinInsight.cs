@@ -558,22 +558,22 @@ partial class CDotNetProteinInsight : IProteinInsight, IDisposable
     public virtual IUtility Utility { get { return m_pUtilty; } }//DirectXの情報を管理するIユーティリティー classを返す。
     public virtual unsafe void ViewAll() //オブジェクト全体を表示させる
     {
-        CProteinVistaRenderer* cProteinVistaRenderer = Module1.GetProteinVistaRenderer();
-        if (cProteinVistaRenderer != null)
-            Module1.ViewAll(cProteinVistaRenderer);
+        CProteinVistaRenderer* pProteinVistaRenderer = Module1.GetProteinVistaRenderer();
+        if (pProteinVistaRenderer != null)
+            Module1.ViewAll(pProteinVistaRenderer);
     }
 
     public virtual unsafe void ViewAllInitPos() //ビューの回転、平行移動を初期化し、現在のオブジェクトが見えるようにカメラの移動をする 
     {
-        CProteinVistaRenderer* cProteinVistaRenderer = Module1.GetProteinVistaRenderer();
-        if (cProteinVistaRenderer != null)
-            Module1.ViewInitPos(cProteinVistaRenderer);
+        CProteinVistaRenderer* pProteinVistaRenderer = Module1.GetProteinVistaRenderer();
+        if (pProteinVistaRenderer != null)
+            Module1.ViewInitPos(pProteinVistaRenderer);
     }
     public virtual unsafe void RayTracingPovRay()//レイトレーシングをしてフレームバッファを取得する。
     {
-        CProteinVistaRenderer* cProteinVistaRenderer = Module1.GetProteinVistaRenderer();
-        if (cProteinVistaRenderer != null)
-            Module1.RayTracingPovRay(cProteinVistaRenderer);
+        CProteinVistaRenderer* pProteinVistaRenderer = Module1.GetProteinVistaRenderer();
+        if (pProteinVistaRenderer != null)
+            Module1.RayTracingPovRay(pProteinVistaRenderer);
     }
 
 
