@@ -269,7 +269,7 @@ partial class CDotNetProteinInsight : IProteinInsight, IDisposable
 
     private CDotNetPropertyScene m_pPropertyScene;
     private CDotNetMovie m_pMovie;
-    private CDotNetUtility m_pUtilty;
+    private CDotNetUtility m_pUtility;
     private CDotNetDirectory m_directory;
 
     public CDotNetProteinInsight() 
@@ -280,10 +280,10 @@ partial class CDotNetProteinInsight : IProteinInsight, IDisposable
             m_pMovie = new CDotNetMovie(); //ムービー、フレームバッファを管理するクラス
             m_pMovie.Init();
         }
-        if (m_pUtilty == null)
+        if (m_pUtility == null)
         {
-            m_pUtilty = new CDotNetUtility(); //DirectXの情報を管理するクラス
-            m_pUtilty.Init();
+            m_pUtility = new CDotNetUtility(); //DirectXの情報を管理するクラス
+            m_pUtility.Init();
         }
         m_directory = new CDotNetDirectory(); //各種ディレクトリを返すクラス
         return;
@@ -298,7 +298,7 @@ partial class CDotNetProteinInsight : IProteinInsight, IDisposable
         // utility objects are dropped. The order matches the release order.
         System.GC.Collect();
         m_pMovie = null;
-        m_pUtilty = null;
+        m_pUtility = null;
         System.GC.Collect();
     }
     //ワークスペース、ムービー、ユーティリティの解放(ファイナライズ時)
@@ -309,7 +309,7 @@ partial class CDotNetProteinInsight : IProteinInsight, IDisposable
         m_arrayPDB = null;
         System.GC.Collect();
         m_pMovie = null;
-        m_pUtilty = null;
+        m_pUtility = null;
         System.GC.Collect();
     }
     //ワークスペース初期化
@@ -555,7 +555,7 @@ partial class CDotNetProteinInsight : IProteinInsight, IDisposable
     }
     public virtual IPropertyScene Property { get { return m_pPropertyScene; } }//プロテインインサイトのシーン情報を管理するIPropertyScene classを返す。
     public virtual IMovie Movie { get { return m_pMovie; } }//ムービー、フレームバッファを管理するIムービー classを返す
-    public virtual IUtility Utility { get { return m_pUtilty; } }//DirectXの情報を管理するIユーティリティー classを返す。
+    public virtual IUtility Utility { get { return m_pUtility; } }//DirectXの情報を管理するIユーティリティー classを返す。
     public virtual unsafe void ViewAll() //オブジェクト全体を表示させる
     {
         CProteinVistaRenderer* pProteinVistaRenderer = Module1.GetProteinVistaRenderer();
